@@ -1,0 +1,12 @@
+using System;
+
+public static class Program
+{
+	public static void Main()
+	{
+		string line;
+		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+		{
+		}
+	}
+}
