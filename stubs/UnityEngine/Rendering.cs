@@ -161,11 +161,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioSource : Behaviour
+	public class AudioSource : MonoBehaviour
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop, isPlaying;
+		public bool loop, isPlaying, playOnAwake = true;
+		void Awake()
+		{
+			if (playOnAwake && clip)
+				Play();
+		}
 		public void Play()
 		{
 			isPlaying = true;
