@@ -298,23 +298,23 @@ public static class Scenes
 
 	/// <summary>A walker that turns at ledges, with the trigger child that tells a stomp from a touch
 	/// and a thin trigger above it that scores a jump over it.</summary>
-	static EnemyControllerBase Walker(string name, Transform parent, float x, float y, bool fire = false)
+	static EnemyControllerBase Walker(string name, Transform parent, float x, float y, float size, bool fire = false)
 	{
-		GameObject go = Block(name, parent, x, y, 0.3f, 0.3f, Enemy, false, "Enemy");
+		GameObject go = Block(name, parent, x, y, size, size, Enemy, false, "Enemy");
 		go.AddComponent<Rigidbody2D>();
 		BoxCollider2D over = go.AddComponent<BoxCollider2D>();
 		over.isTrigger = true;
 		over.size = new Vector2(0.1f, 1.6f);
-		over.offset = new Vector2(0, 0.95f);
+		over.offset = new Vector2(0, 0.8f + size / 2);
 		Skeleton(go, "walk", "idle", "die");
 		EnemyControllerBase enemy = go.AddComponent<EnemyControllerBase>();
 		enemy.idleAnimationName = "idle";
 		enemy.walkAnimationName = "walk";
 		enemy.dieAnimationName = "die";
-		enemy.groundCheck = Obj("GroundCheck", go.transform, 0.25f, -0.3f).transform;
+		enemy.groundCheck = Obj("GroundCheck", go.transform, size, -size).transform;
 		if (fire)
 		{
-			go.AddComponent<CircleCollider2D>().radius = 0.15f;
+			go.AddComponent<CircleCollider2D>().radius = size / 2;
 			go.GetComponent<CircleCollider2D>().isTrigger = true;
 			enemy.fireEnemyAI = true;
 			enemy.canClimbLadder = true;
@@ -435,7 +435,7 @@ public static class Scenes
 		Block("Platform", level, -1, 0.75f, 1.2f, 0.2f, Ground);
 		LadderAt(level, 4, 0, 2);
 		Floor(level, 2, 7.5f, 2);
-		Walker("Enemy", level, 5, 2.15f);
+		Walker("Enemy", level, 5, 2.15f, 0.3f);
 		LadderAt(level, 6.5f, 2, 4);
 		Floor(level, 5.5f, 8.8f, 4);
 		Princess(level, 7.5f, 4.3f, false);
@@ -518,7 +518,7 @@ public static class Scenes
 		GameObject spawner = Obj("FireEnemy", level, -7, 0.3f);
 		FireEnemy fire = spawner.AddComponent<FireEnemy>();
 		fire.timeAdd = 10;
-		fire.fireEnemy = Host.Prefab(Walker("FireEnemyAI", null, 0, 0, true).gameObject);
+		fire.fireEnemy = Host.Prefab(Walker("FireEnemyAI", null, 0, 0, 0.5f, true).gameObject);
 		GameObject ice = Block("IceShoot", level, 0, 1.5f, 0.2f, 0.4f, 0, true);
 		ice.AddComponent<Rigidbody2D>().isKinematic = true;
 		IceShoot shoot = ice.AddComponent<IceShoot>();

@@ -68,7 +68,7 @@ public class Barel : MonoBehaviour
 	{
 		float bottom = col.bounds.extents.y;
 		Collider2D ladder = Physics2D.Linecast(transform.position, transform.position + new Vector3(0, -2 * bottom, 0), 1 << LayerMask.NameToLayer("Ladder")).collider;
-		if (ladder == null || ladder == checkedLadder || Mathf.Abs(ladder.bounds.center.x - transform.position.x) > bottom)
+		if (ladder == null || ladder == checkedLadder || ladder.bounds.max.y > transform.position.y || Mathf.Abs(ladder.bounds.center.x - transform.position.x) > bottom)
 		{
 			return;
 		}
