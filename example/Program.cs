@@ -64,13 +64,15 @@ public static class Program
 		return true;
 	}
 
-	/// <summary>What a button does: calls the public method on the first active component of the type.</summary>
+	/// <summary>What a button does: calls the public method on the first active component of the
+	/// type, or of the type on the object named before a slash (Sound/OnOffButton.ChangeStatus).</summary>
 	static void Click(string target, string[] args)
 	{
-		string[] parts = target.Split('.');
-		Type type = typeof(GameManager).Assembly.GetType(parts[0]);
+		string[] parts = target.Split('.', '/');
+		Type type = typeof(GameManager).Assembly.GetType(parts[parts.Length - 2]);
 		MethodInfo method = type?.GetMethods().FirstOrDefault(m => m.Name == parts.Last() && m.GetParameters().Length == args.Length);
-		MonoBehaviour component = type == null ? null : Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => type.IsInstanceOfType(c) && c.isActiveAndEnabled);
+		MonoBehaviour component = type == null ? null : Object.FindObjectsOfType<MonoBehaviour>()
+			.FirstOrDefault(c => type.IsInstanceOfType(c) && c.isActiveAndEnabled && (parts.Length < 3 || c.gameObject.name == parts[0]));
 		if (method == null || component == null)
 		{
 			Console.WriteLine("? no active " + target + (args.Length > 0 ? " taking " + args.Length + " argument" : ""));

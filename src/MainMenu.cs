@@ -84,8 +84,9 @@ public class MainMenu : MonoBehaviour {
 	{
         for (int i = 0; i < top10HighScore.Length; i++)
         {
-			// Keys are HIGHSCORE followed by "_0" to "_9"; a missing key reads as 0.
-			top10HighScore[i] = PlayerPrefs.GetInt(StaticStrings.HIGHSCORE + "_" + i, 0);
+			// Keys are those GameManager saves the current mode's top ten under: HIGHSCORE, the
+			// mode, then "_0" to "_9"; a missing key reads as 0.
+			top10HighScore[i] = PlayerPrefs.GetInt(StaticStrings.HIGHSCORE + "_" + StaticStrings.MODEPLAY + "_" + i, 0);
         }
 
 		// Sorting descending lets slot 1 of the panel show the best score, whatever order the ten
@@ -115,9 +116,9 @@ public class MainMenu : MonoBehaviour {
 		// LEVELMODE is false here and true in LevelSelect, so the loaded scene can tell which way
 		// it was entered.
 		StaticStrings.LEVELMODE = false;
-		// The saved level number is passed straight to Reload as a build scene index, with 1 as
-		// the fallback.
-		Reload(PlayerPrefs.GetInt(StaticStrings.CURRENTLEVEL + "_" + StaticStrings.MODEPLAY, 1));
+		// The saved level number keeps rising past 5 in mode 0 while NextLevel wraps the scene
+		// back to 1, so level 6 is scene 1 again; 1 is the fallback.
+		Reload((PlayerPrefs.GetInt(StaticStrings.CURRENTLEVEL + "_" + StaticStrings.MODEPLAY, 1) - 1) % 5 + 1);
 	}
 
 	public void HighScore()
