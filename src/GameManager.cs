@@ -879,9 +879,9 @@ public class GameManager : MonoBehaviour
 		canPause = false;
 		resetGame = true;
 		freeModeGameComplete.SetActive(true);
-		// A smallest-deaths value of 0 means no record yet, and it is shown as "N/A". An existing
-		// record is replaced only by a lower death count.
-		if (PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0) != 0 && Mathf.Abs(Life) < PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0))
+		// A smallest-deaths value of 0 means no record yet, and it is shown as "N/A". The first
+		// death count is saved, and after that only a lower one replaces it.
+		if (PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0) == 0 || Mathf.Abs(Life) < PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0))
 		{
 			PlayerPrefs.SetInt(StaticStrings.SMALLESTDEAD, Mathf.Abs(Life));
 		}

@@ -10,7 +10,8 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
+		string objectName;
+		public virtual string name { get => objectName; set => objectName = value; }
 		internal bool destroyed;
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -106,6 +107,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
+		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Transform transform => gameObject.transform;
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool CompareTag(string t) => gameObject.CompareTag(t);
