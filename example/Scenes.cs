@@ -307,6 +307,7 @@ public static class Scenes
 		over.size = new Vector2(0.1f, 1.6f);
 		over.offset = new Vector2(0, 0.8f + size / 2);
 		Skeleton(go, "walk", "idle", "die");
+		go.AddComponent<Animator>();
 		EnemyControllerBase enemy = go.AddComponent<EnemyControllerBase>();
 		enemy.idleAnimationName = "idle";
 		enemy.walkAnimationName = "walk";
@@ -478,8 +479,8 @@ public static class Scenes
 		open.princes = princess.gameObject;
 	}
 
-	/// <summary>Level 3: fire, lightning, a piranha plant, a pit and ice on the ground floor, a
-	/// ladder of moving rungs, and the gate that ends the level at the top left.</summary>
+	/// <summary>Level 3: fire, lightning, a piranha plant, a pit and ice on the ground floor, spikes,
+	/// a ladder of moving rungs, and the gate that ends the level at the top left.</summary>
 	static void Level3(Transform level, MarioController hero)
 	{
 		Block("WallLeft", level, -9, 5, 0.2f, 10);
@@ -497,6 +498,8 @@ public static class Scenes
 		shoot.distanceY = 4;
 		LadderAt(level, 6, 0, 2);
 		Floor(level, -8.8f, 7.5f, 2);
+
+		Block("Spikes", level, -6.5f, 2.1f, 0.3f, 0.2f, 0, false, "Finish");
 
 		LadderMove moving = Obj("LadderMove", level).AddComponent<LadderMove>();
 		moving.moveUp = true;

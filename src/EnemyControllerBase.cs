@@ -320,18 +320,17 @@ public class EnemyControllerBase : MonoBehaviour
 
         if (canJumpDie)
         {
-            if (anim)
-            {
-                // Runs before enemyDie is set, so this always sends false.
-                anim.SetBool("State", enemyDie);
-            }
-
             if (!fireEnemyAI && enemyDie == false)
             {
                 GameManager.instance.UpdateScore(EnemyDieScore, transform.position);
             }
 
             enemyDie = true;
+
+            if (anim)
+            {
+                anim.SetBool("State", enemyDie);
+            }
 
             SwicthAnimation(dieAnimationName, false, 2f);
             SoundManager.instance.PlaySound(SoundManager.instance.enemyDie, SoundManager.instance.volumeSound);

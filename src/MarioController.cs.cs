@@ -180,6 +180,7 @@ public class MarioController : MonoBehaviour {
     }
 	// Update is called once per frame
 	void Update () {
+		KeyboardControl ();
 		// Off screen below the camera counts as a fall; delay 0 skips the death tween and respawns
 		// at once.
 		if (!rd.IsVisibleFrom (Camera.main) & !playerDead) {
