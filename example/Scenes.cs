@@ -427,7 +427,7 @@ public static class Scenes
 		question.AddComponent<Animator>();
 		Question q = question.AddComponent<Question>();
 		q.hited = Art("question-hit");
-		GameObject flower = Block("Flower", level, -4.5f, 1.6f, 0.4f, 0.4f, 0, true);
+		GameObject flower = Block("Flower", level, -4.5f, 2, 0.4f, 0.4f, 0, true);
 		Flower f = flower.AddComponent<Flower>();
 		f.showWhenStart = false;
 		f.stepMoveY = new Vector3(0, 0.02f, 0);
@@ -491,11 +491,11 @@ public static class Scenes
 		Block("Lightning", level, -3, 1, 0.2f, 2, 0, true).AddComponent<Lightning>().canBlink = true;
 		GameObject plant = Block("PirhanaPlants", level, -1, 0.25f, 0.3f, 0.5f, 0, true);
 		plant.AddComponent<PirhanaPlants>().stepMoveY = new Vector3(0, 0.01f, 0);
-		GameObject ice = Block("IceShoot", level, 4, 3.5f, 0.2f, 0.4f, 0, true);
+		GameObject ice = Block("IceShoot", level, 4, 1.5f, 0.2f, 0.4f, 0, true);
 		ice.AddComponent<Rigidbody2D>().isKinematic = true;
 		IceShoot shoot = ice.AddComponent<IceShoot>();
 		shoot.distanceX = 0.4f;
-		shoot.distanceY = 4;
+		shoot.distanceY = 2;
 		LadderAt(level, 6, 0, 2);
 		Floor(level, -8.8f, 7.5f, 2);
 
