@@ -131,7 +131,6 @@ public static class Scenes
 		GameObject sound = Obj("SoundManager", null);
 		AudioSource musicSource = sound.AddComponent<AudioSource>();
 		musicSource.clip = music;
-		musicSource.loop = true;
 		sound.AddComponent<AudioSource>();
 		SoundManager sm = sound.AddComponent<SoundManager>();
 		sm.themeMusic = Clip("themeMusic");

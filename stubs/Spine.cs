@@ -28,7 +28,6 @@ namespace Spine
 	public class TrackEntry
 	{
 		public Animation Animation;
-		public bool Loop;
 	}
 
 	public class AnimationState
@@ -41,7 +40,7 @@ namespace Spine
 			Animation animation = data.FindAnimation(animationName);
 			if (animation == null)
 				throw new ArgumentException("Animation not found: " + animationName, nameof(animationName));
-			return tracks[trackIndex] = new TrackEntry { Animation = animation, Loop = loop };
+			return tracks[trackIndex] = new TrackEntry { Animation = animation };
 		}
 	}
 }

@@ -207,7 +207,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		static readonly Dictionary<Coroutine, double> resumeAt = new Dictionary<Coroutine, double>();
 		static void Step(Coroutine co)
 		{
 			try
@@ -225,9 +224,9 @@ namespace UnityEngine
 				return;
 			}
 			if (co.routine.Current is WaitForSeconds w)
-				resumeAt[co] = Time.timeAsDouble + w.seconds;
+				co.resumeAt = Time.timeAsDouble + w.seconds;
 			else if (co.routine.Current is WaitForSecondsRealtime r)
-				resumeAt[co] = Time.realtimeAsDouble + r.seconds;
+				co.resumeAt = Time.realtimeAsDouble + r.seconds;
 		}
 
 		static void Resume(Func<object, bool> kind)
@@ -244,9 +243,9 @@ namespace UnityEngine
 				object w = co.routine.Current;
 				if (!kind(w))
 					continue;
-				if (w is WaitForSeconds && resumeAt[co] > Time.timeAsDouble + 1e-6)
+				if (w is WaitForSeconds && co.resumeAt > Time.timeAsDouble + 1e-6)
 					continue;
-				if (w is WaitForSecondsRealtime && resumeAt[co] > Time.realtimeAsDouble + 1e-6)
+				if (w is WaitForSecondsRealtime && co.resumeAt > Time.realtimeAsDouble + 1e-6)
 					continue;
 				if (w is AsyncOperation op && !op.isDone)
 					continue;
@@ -430,18 +429,14 @@ namespace UnityEngine
 	{
 		static double now, real, scaledDelta;
 		public static float timeScale = 1;
-		public static int frameCount;
 		public static float time => (float)now;
 		internal static double timeAsDouble => now;
 		internal static double realtimeAsDouble => real;
-		public static float realtimeSinceStartup => (float)real;
-		public static float unscaledTime => (float)real;
 		public static float deltaTime => (float)scaledDelta;
 		public static float unscaledDeltaTime => Host.FrameTime;
 		public static float fixedDeltaTime => 0.02f;
 		internal static void Advance()
 		{
-			frameCount++;
 			scaledDelta = Host.FrameTime * (double)timeScale;
 			now += scaledDelta;
 			real += Host.FrameTime;
@@ -450,7 +445,6 @@ namespace UnityEngine
 		{
 			now = real = scaledDelta = 0;
 			timeScale = 1;
-			frameCount = 0;
 		}
 	}
 
@@ -481,8 +475,6 @@ namespace UnityEngine
 		}
 		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		public static void SetInt(string key, int value) { values[key] = value.ToString(); Save(); }
-		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteAll() { values.Clear(); Save(); }
 		public static void Save()
 		{
 			if (file != null)

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && IsNull(this);
 		public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		public override string ToString() => name;
 
 		public static void Destroy(Object obj, float t = 0) => Host.Destroy(obj, t);
 		public static void DestroyObject(Object obj, float t = 0) => Host.Destroy(obj, t);
@@ -39,7 +38,6 @@ namespace UnityEngine
 			clone.transform.position = position;
 			return clone as T;
 		}
-		public static T Instantiate<T>(T original) where T : Object => Instantiate(original, (original as GameObject).transform.position, Quaternion.identity);
 	}
 
 	public sealed class GameObject : Object
@@ -205,10 +203,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 		public void StopCoroutine(IEnumerator routine) => Host.coroutines.ForEach(c => { if (c.routine == routine) c.done = true; });
-		public void StopAllCoroutines() => Host.coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
 		public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Pending { owner = this, method = methodName, due = Time.timeAsDouble + time });
 		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == this);
 	}
 
 	public class YieldInstruction { }
@@ -217,6 +213,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
 		internal bool done;
+		internal double resumeAt;
 	}
 	public sealed class WaitForSeconds : YieldInstruction
 	{

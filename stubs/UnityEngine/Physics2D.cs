@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class PhysicsMaterial2D : Object
 	{
 		public float bounciness;
-		public float friction = 0.4f;
 	}
 
 	public abstract class Collider2D : Behaviour
@@ -49,26 +48,19 @@ namespace UnityEngine
 	{
 		public Vector2 velocity;
 		public bool isKinematic;
-		public float gravityScale = 1;
-		public float mass = 1;
-		/// <summary>A force for one physics step: the velocity changes by force / mass x 0.02 s.</summary>
-		public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
+		/// <summary>A force for one physics step on a body of mass 1: the velocity changes by force x 0.02 s.</summary>
+		public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
 	}
 
 	public class Collision2D
 	{
-		public Collider2D collider, otherCollider;
+		public Collider2D collider;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Rigidbody2D rigidbody => collider.attachedRigidbody;
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
-		public Transform transform => collider ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider;
 	}
 
@@ -101,7 +93,6 @@ namespace UnityEngine
 				return;
 			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
 		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
 		{
 			if (ignore) { ignoredPairs.Add((collider1, collider2)); ignoredPairs.Add((collider2, collider1)); }
@@ -122,7 +113,7 @@ namespace UnityEngine
 			foreach (Rigidbody2D body in all.Select(c => c.attachedRigidbody).Where(b => b).Distinct().ToArray())
 			{
 				if (!body.isKinematic)
-					body.velocity += gravity * body.gravityScale * dt;
+					body.velocity += gravity * dt;
 				Vector2 move = body.velocity * dt;
 				if (body.isKinematic)
 				{
@@ -253,7 +244,7 @@ namespace UnityEngine
 				if (t0 < bestT)
 				{
 					bestT = t0;
-					best = new RaycastHit2D { collider = c, point = start + d * t0, distance = d.magnitude * t0 };
+					best = new RaycastHit2D { collider = c };
 				}
 			}
 			return best;

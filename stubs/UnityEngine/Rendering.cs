@@ -14,12 +14,7 @@ namespace UnityEngine
 		public Vector2 size = Vector2.one;
 	}
 
-	public class Texture : Object
-	{
-		public int width = 1, height = 1;
-	}
-
-	public class Texture2D : Texture { }
+	public class Texture2D : Object { }
 
 	public class Material : Object
 	{
@@ -32,7 +27,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5, aspect = 16 / 9f, nearClipPlane = 0.3f, farClipPlane = 1000;
-		public bool orthographic = true;
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 	}
 
@@ -165,7 +159,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop, isPlaying, playOnAwake = true;
+		public bool isPlaying, playOnAwake = true;
 		void Awake()
 		{
 			if (playOnAwake && clip)
