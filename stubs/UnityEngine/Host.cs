@@ -253,7 +253,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutinesIn(GameObject go)
+		/// <summary>Deactivating an object ends the coroutines running on it.</summary>
+		internal static void StopInactiveCoroutines()
 		{
 			foreach (Coroutine co in coroutines)
 				if (co.owner && !co.owner.gameObject.activeInHierarchy)

@@ -71,7 +71,7 @@ namespace UnityEngine
 			if (!was && activeInHierarchy)
 				Host.AwakeTree(this);
 			else if (was && !activeInHierarchy)
-				Host.StopCoroutinesIn(this);
+				Host.StopInactiveCoroutines();
 		}
 		public bool CompareTag(string t) => tag == t;
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
