@@ -171,7 +171,6 @@ public class MenuTests
 		Game.Do("click ScrollSnapRect.PreviousScreen", "click LevelSelect.OpenLevel", "wait 2");
 		Assert.Equal(2, Scene);
 		Assert.Equal("2", Game.Manager.levelText.text);
-		Game.Do("click MainMenu.LevelSelect");
 		Game.Find<LoadingScreen>().OpenLevel(6);
 		Game.Do("wait 2", "key Escape", "wait 2");
 		Assert.Equal(0, Scene);

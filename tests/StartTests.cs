@@ -14,7 +14,7 @@ public class StartTests
 		for (int scene = 1; scene < 7; scene++)
 		{
 			Game.Find<LoadingScreen>().OpenLevel(scene);
-			Game.Do("wait 12");
+			Game.Do("wait 2");
 			Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
 			Assert.Equal(scene < 6, Game.Find<GameManager>() != null);
 		}
