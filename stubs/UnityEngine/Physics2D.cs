@@ -110,7 +110,8 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			List<Collider2D> all = Colliders();
-			foreach (Rigidbody2D body in all.Select(c => c.attachedRigidbody).Where(b => b).Distinct().ToArray())
+			Dictionary<Collider2D, Rigidbody2D> bodyOf = all.ToDictionary(c => c, c => c.attachedRigidbody);
+			foreach (Rigidbody2D body in bodyOf.Values.Where(b => b).Distinct().ToArray())
 			{
 				if (!body.isKinematic)
 					body.velocity += gravity * dt;
@@ -120,12 +121,12 @@ namespace UnityEngine
 					body.transform.position += (Vector3)move;
 					continue;
 				}
-				Collider2D[] own = all.Where(c => !c.isTrigger && c.attachedRigidbody == body).ToArray();
-				Collider2D[] solids = all.Where(c => !c.isTrigger && c.attachedRigidbody != body).ToArray();
+				Collider2D[] own = all.Where(c => !c.isTrigger && bodyOf[c] == body).ToArray();
+				Collider2D[] solids = all.Where(c => !c.isTrigger && bodyOf[c] != body).ToArray();
 				MoveAxis(body, own, solids, move.x, 0);
 				MoveAxis(body, own, solids, move.y, 1);
 			}
-			SendContacts(all);
+			SendContacts(all, bodyOf);
 		}
 
 		/// <summary>Moves the body along one axis and pushes it back out of any solid collider that it
@@ -175,14 +176,14 @@ namespace UnityEngine
 				body.velocity.y = Math.Abs(body.velocity.y) < 0.5f ? 0 : -body.velocity.y * bounce;
 		}
 
-		static void SendContacts(List<Collider2D> all)
+		static void SendContacts(List<Collider2D> all, Dictionary<Collider2D, Rigidbody2D> bodyOf)
 		{
 			var now = new Dictionary<(Collider2D, Collider2D), bool>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider2D a = all[i], b = all[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody2D ra = bodyOf[a], rb = bodyOf[b];
 					if ((!ra && !rb) || ra == rb || !Collides(a, b) || !Overlap(a.bounds, b.bounds, Skin))
 						continue;
 					bool trigger = a.isTrigger || b.isTrigger;
