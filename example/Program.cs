@@ -96,7 +96,10 @@ public static class Program
 	{
 		Console.WriteLine("Scene " + SceneManager.GetActiveScene().buildIndex + ", orientation " + Screen.orientation + ", time scale " + Time.timeScale);
 		foreach (Text text in Object.FindObjectsOfType<Text>())
-			Console.WriteLine("  " + PathOf(text.transform) + ": " + text.text + (text.color == Color.red ? " (red)" : ""));
+			Console.WriteLine("  " + PathOf(text.transform) + ": " + text.text + (text.color == Color.red ? " (red)" : "")
+				+ (text.GetComponent<CanvasRenderer>().GetAlpha() < 1 ? " (alpha " + text.GetComponent<CanvasRenderer>().GetAlpha().ToString("F2") + ")" : ""));
+		foreach (ScreenTransitionImageEffect wipe in Object.FindObjectsOfType<ScreenTransitionImageEffect>().Where(w => w.enabled))
+			Console.WriteLine("  Scene wipe at " + wipe.maskValue.ToString("F2"));
 		foreach (Image image in Object.FindObjectsOfType<Image>().Where(i => i.enabled && i.sprite))
 			Console.WriteLine("  " + PathOf(image.transform) + " [" + image.sprite.name + "]");
 		Console.WriteLine("  Open: " + string.Join(", ", Scenes.dialogs.Where(d => d && d.activeInHierarchy).Select(d => d.name)));

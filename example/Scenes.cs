@@ -126,7 +126,7 @@ public static class Scenes
 		loading.loadingPanel = Ui("Loading", canvas, false, true);
 		loading.percent = Label("Percent", loading.loadingPanel.transform, "0%");
 		loading.canShowPercent = true;
-		loading.fadePanel = Ui("Fade", canvas, false);
+		loading.fadePanel = Ui("Fade", canvas);
 
 		GameObject sound = Obj("SoundManager", null);
 		AudioSource musicSource = sound.AddComponent<AudioSource>();
@@ -487,7 +487,7 @@ public static class Scenes
 		Block("GroundDie", level, 1.4f, -0.3f, 0.8f, 0.2f, 0, true).AddComponent<GroundDie>();
 		Floor(level, 1.8f, 8.8f, 0);
 		Block("Fire", level, -5, 0.15f, 0.3f, 0.3f, 0, true).AddComponent<Fire>();
-		Block("Lightning", level, -3, 1, 0.2f, 2, 0, true).AddComponent<Lightning>().canBlink = true;
+		Block("Lightning", level, -3, 0.75f, 0.2f, 1.5f, 0, true).AddComponent<Lightning>().canBlink = true;
 		GameObject plant = Block("PirhanaPlants", level, -1, 0.25f, 0.3f, 0.5f, 0, true);
 		plant.AddComponent<PirhanaPlants>().stepMoveY = new Vector3(0, 0.01f, 0);
 		GameObject ice = Block("IceShoot", level, 4, 1.5f, 0.2f, 0.4f, 0, true);
@@ -562,7 +562,7 @@ public static class Scenes
 		Floor(level, -8.8f, -2, 0);
 		Belt("Belt", level, -2, 0, 0, -1);
 		Floor(level, 0, 8.8f, 0);
-		Block("Lightning", level, 3, 1, 0.2f, 2, 0, true).AddComponent<Lightning>();
+		Block("Lightning", level, 3, 0.3f, 0.2f, 0.6f, 0, true).AddComponent<Lightning>();
 		LadderAt(level, 6, 0, 2);
 		Floor(level, -8.8f, 7.5f, 2);
 		GameObject starObject = Obj("Star", level, 0, 3);

@@ -200,12 +200,12 @@ public class GameManager : MonoBehaviour
 	}
 	void SetTop10HighScore()
 	{
-		// After a descending sort slot 9 holds the lowest entry. Overwriting it and re-sorting
-		// inserts the value. Example: [900,500,…,100] with 300 puts 300 where it ranks and drops
-		// the 100.
-		if (top10HighScore[9] < highScoreValue)
+		// After a descending sort slot 9 holds the lowest entry. Overwriting it with the run's
+		// score and re-sorting inserts the score. Example: [900,500,…,100] with 300 puts 300 where
+		// it ranks and drops the 100.
+		if (top10HighScore[9] < score)
 		{
-			top10HighScore[9] = highScoreValue;
+			top10HighScore[9] = score;
 			top10HighScore = top10HighScore.OrderByDescending(c => c).ToArray();
 		}
 

@@ -99,18 +99,20 @@ public class MainMenu : MonoBehaviour {
 
         Services.INSTANCE.canShowInterstitial = false;
 		// Only modes 0 and 2 are reset for a new game; mode 0 starts with 3 lives and mode 2 with
-		// 0. Any other mode, or newgame false, keeps the saved level, lives and score.
+		// 0. Any other mode, or newgame false, keeps the saved level, lives, score and clock.
 		if(StaticStrings.MODEPLAY == 0 && newgame)
         {
 			PlayerPrefs.SetInt(StaticStrings.CURRENTLIVE + "_" + StaticStrings.MODEPLAY, 3);
 			PlayerPrefs.SetInt(StaticStrings.CURRENTLEVEL + "_" + StaticStrings.MODEPLAY, 1);
 			PlayerPrefs.SetInt(StaticStrings.CURRENTSCORE + "_" + StaticStrings.MODEPLAY, 0);
+			PlayerPrefs.SetInt(StaticStrings.CURRENTLEVELTIME + "_" + StaticStrings.MODEPLAY, 400);
         }
 		else if (StaticStrings.MODEPLAY == 2 && newgame)
         {
 			PlayerPrefs.SetInt(StaticStrings.CURRENTLIVE + "_" + StaticStrings.MODEPLAY, 0);
 			PlayerPrefs.SetInt(StaticStrings.CURRENTLEVEL + "_" + StaticStrings.MODEPLAY, 1);
 			PlayerPrefs.SetInt(StaticStrings.CURRENTSCORE + "_" + StaticStrings.MODEPLAY, 0);
+			PlayerPrefs.SetInt(StaticStrings.CURRENTLEVELTIME + "_" + StaticStrings.MODEPLAY, 400);
 		}
 
 		// LEVELMODE is false here and true in LevelSelect, so the loaded scene can tell which way

@@ -161,10 +161,9 @@ public class TweenAnimation : MonoBehaviour
     {
         mSr = GetComponent<SpriteRenderer>();
         cvr = GetComponent<CanvasRenderer>();
-        if (cvr)
+        if (cvr && m_FadeAnimation.Enable)
         {
-            // A UI element starts fully transparent whether or not a fade is enabled, so it stays
-            // hidden unless something else raises its alpha.
+            // A UI element with a fade starts fully transparent; the fade then raises its alpha.
             cvr.SetAlpha(0);
         }
         rd = GetComponent<Renderer>();

@@ -52,6 +52,22 @@ public class HelperTests
 	}
 
 	[Fact]
+	public void OnlyAFadingUiElementStartsTransparent()
+	{
+		foreach (bool fade in new[] { false, true })
+		{
+			TweenAnimation tween = Tweened(t =>
+			{
+				t.gameObject.AddComponent<CanvasRenderer>();
+				t.m_ScaleAnimation.Enable = true;
+				t.m_FadeAnimation.Enable = fade;
+			});
+			Host.Frame();
+			Assert.Equal(fade ? 0 : 1, tween.GetComponent<CanvasRenderer>().GetAlpha());
+		}
+	}
+
+	[Fact]
 	public void AOneShotTweenFiresItsFinishEventOnce()
 	{
 		int finished = 0;

@@ -265,7 +265,7 @@ public class LevelFlowTests
 		Assert.False(Gm.pause.activeSelf);
 		Assert.Equal("Title-GameOver", Title(Gm.gameOver));
 		Assert.Equal(new[] { "600", "800" }, new[] { "Score", "HighScore" }.Select(n => Dialog(Gm.gameOver).Find(n).GetComponent<Text>().text));
-		Assert.Equal(new[] { 900, 800, 0 }, Enumerable.Range(0, 3).Select(i => PlayerPrefs.GetInt(StaticStrings.HIGHSCORE + "_0_" + i)));
+		Assert.Equal(new[] { 900, 600, 0 }, Enumerable.Range(0, 3).Select(i => PlayerPrefs.GetInt(StaticStrings.HIGHSCORE + "_0_" + i)));
 		Assert.Equal(new[] { 1, 3, 0 }, new[] { StaticStrings.CURRENTLEVEL, StaticStrings.CURRENTLIVE, StaticStrings.CURRENTSCORE }.Select(k => PlayerPrefs.GetInt(Key(k))));
 		Assert.True(Game.Logged("AddScore 800 " + Googleid.leaderboard_top_the_best_score));
 		Game.Do("click GameManager.Restart", "wait 1");

@@ -51,6 +51,7 @@ public class MenuTests
 		Game.Do("click MainMenu.AskContiueDialog 0", "wait 1", "click MainMenu.Play true", "wait 2");
 		Assert.Equal(1, Scene);
 		Assert.Equal("1", Game.Manager.levelText.text);
+		Assert.InRange(int.Parse(Game.Manager.timeText.text), 397, 399);
 	}
 
 	[Fact]
@@ -197,6 +198,7 @@ public class MenuTests
 		Assert.True(Game.Logged("ShowInterstitial"));
 		Game.Do("wait 0.25");
 		Assert.Equal(1, Time.timeScale);
+		Assert.InRange(effect.maskValue, 0.3f, 0.7f);
 		Game.Do("wait 0.5");
 		Assert.False(effect.enabled);
 		Assert.Equal(0, effect.maskValue);

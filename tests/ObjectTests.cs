@@ -176,6 +176,11 @@ public class ObjectTests
 		Place(enemy.transform.position.x + 0.5f, 2.1f, 1);
 		Assert.True(Hero.playerDead);
 		Assert.False(enemy.enemyDie);
+
+		Game.StartLevel(1);
+		Place(Game.Find<EnemyControllerBase>().transform.position.x - 0.6f, 2.1f, 0);
+		Game.Do("click GameManager.RightControl", "wait 1");
+		Assert.True(Hero.playerDead);
 	}
 
 	[Fact]
@@ -259,7 +264,8 @@ public class ObjectTests
 		Game.StartLevel(3);
 		Collider2D lightning = Game.Named("Lightning").GetComponent<Collider2D>();
 		Transform plant = Game.Named("PirhanaPlants").transform;
-		Game.Do("wait 1");
+		Place(-3, 2.1f, 1);
+		Assert.False(Hero.playerDead);
 		Assert.InRange(plant.position.y, -0.4f, -0.3f);
 		Game.Do("wait 2");
 		Assert.False(lightning.enabled);
@@ -337,6 +343,16 @@ public class ObjectTests
 		Assert.False(princess.help.activeSelf);
 		Assert.False(Game.Manager.levelCompleted.activeSelf);
 		Game.Do("wait 1.1");
+		Assert.True(Game.Manager.levelCompleted.activeSelf);
+
+		Game.StartLevel(5);
+		Game.Do("click GameManager.RightControl");
+		for (int i = 0; i < 900 && Hero.transform.position.x < 2.3f; i++)
+			Host.Frame();
+		Game.Do("key Space");
+		for (int i = 0; i < 300 && Hero.transform.position.x < 5.95f; i++)
+			Host.Frame();
+		Game.Do("click GameManager.CancelMoveRight", "key UpArrow 4", "click GameManager.LeftControl", "wait 13");
 		Assert.True(Game.Manager.levelCompleted.activeSelf);
 	}
 

@@ -111,6 +111,7 @@ namespace UnityEngine
 		{
 			List<Collider2D> all = Colliders();
 			Dictionary<Collider2D, Rigidbody2D> bodyOf = all.ToDictionary(c => c, c => c.attachedRigidbody);
+			var stopped = new List<(Rigidbody2D, Collider2D[], Collider2D[], Vector2)>();
 			foreach (Rigidbody2D body in bodyOf.Values.Where(b => b).Distinct().ToArray())
 			{
 				if (!body.isKinematic)
@@ -123,18 +124,27 @@ namespace UnityEngine
 				}
 				Collider2D[] own = all.Where(c => !c.isTrigger && bodyOf[c] == body).ToArray();
 				Collider2D[] solids = all.Where(c => !c.isTrigger && bodyOf[c] != body).ToArray();
-				MoveAxis(body, own, solids, move.x, 0);
-				MoveAxis(body, own, solids, move.y, 1);
+				Vector2 rest = new Vector2(MoveAxis(body, own, solids, move.x, 0), MoveAxis(body, own, solids, move.y, 1));
+				if (rest != Vector2.zero)
+					stopped.Add((body, own, solids, rest));
+			}
+			// A body stopped by another goes the rest of its way once that one has moved too, so it is
+			// left in contact with it.
+			foreach (var (body, own, solids, rest) in stopped)
+			{
+				MoveAxis(body, own, solids, rest.x, 0);
+				MoveAxis(body, own, solids, rest.y, 1);
 			}
 			SendContacts(all, bodyOf);
 		}
 
 		/// <summary>Moves the body along one axis and pushes it back out of any solid collider that it
-		/// ran into, stopping (or bouncing) its velocity on that axis.</summary>
-		static void MoveAxis(Rigidbody2D body, Collider2D[] own, Collider2D[] solids, float delta, int axis)
+		/// ran into, stopping (or bouncing) its velocity on that axis. Returns the part of the move that
+		/// another body stopped without a bounce.</summary>
+		static float MoveAxis(Rigidbody2D body, Collider2D[] own, Collider2D[] solids, float delta, int axis)
 		{
 			if (delta == 0)
-				return;
+				return 0;
 			Dictionary<Collider2D, Bounds> before = own.ToDictionary(c => c, c => c.bounds);
 			Vector3 step = axis == 0 ? new Vector3(delta, 0, 0) : new Vector3(0, delta, 0);
 			body.transform.position += step;
@@ -167,13 +177,14 @@ namespace UnityEngine
 					}
 				}
 			if (hit == null)
-				return;
+				return 0;
 			body.transform.position += axis == 0 ? new Vector3(push, 0, 0) : new Vector3(0, push, 0);
 			float bounce = Math.Max(hit.sharedMaterial ? hit.sharedMaterial.bounciness : 0, by.sharedMaterial ? by.sharedMaterial.bounciness : 0);
 			if (axis == 0)
 				body.velocity.x = -body.velocity.x * bounce;
 			else
 				body.velocity.y = Math.Abs(body.velocity.y) < 0.5f ? 0 : -body.velocity.y * bounce;
+			return bounce == 0 && hit.attachedRigidbody ? -push : 0;
 		}
 
 		static void SendContacts(List<Collider2D> all, Dictionary<Collider2D, Rigidbody2D> bodyOf)
