@@ -96,8 +96,11 @@ public static class Program
 	{
 		Console.WriteLine("Scene " + SceneManager.GetActiveScene().buildIndex + ", orientation " + Screen.orientation + ", time scale " + Time.timeScale);
 		foreach (Text text in Object.FindObjectsOfType<Text>())
+		{
+			float alpha = text.GetComponent<CanvasRenderer>().GetAlpha();
 			Console.WriteLine("  " + PathOf(text.transform) + ": " + text.text + (text.color == Color.red ? " (red)" : "")
-				+ (text.GetComponent<CanvasRenderer>().GetAlpha() < 1 ? " (alpha " + text.GetComponent<CanvasRenderer>().GetAlpha().ToString("F2") + ")" : ""));
+				+ (alpha < 1 ? " (alpha " + alpha.ToString("F2") + ")" : ""));
+		}
 		foreach (ScreenTransitionImageEffect wipe in Object.FindObjectsOfType<ScreenTransitionImageEffect>().Where(w => w.enabled))
 			Console.WriteLine("  Scene wipe at " + wipe.maskValue.ToString("F2"));
 		foreach (Image image in Object.FindObjectsOfType<Image>().Where(i => i.enabled && i.sprite))
