@@ -68,6 +68,7 @@ public class DonkeySollevia : MonoBehaviour
     WaitForSeconds wait = new WaitForSeconds(0.02f);
 
     IEnumerator animSpine;
+    IEnumerator moveOnBelt;
 
     /// <summary>
     /// The attack loop runs only when a SkeletonAnimation is present; animSpine always holds the
@@ -235,7 +236,8 @@ public class DonkeySollevia : MonoBehaviour
         barelTemp.GetComponent<Rigidbody2D>().AddForce(speed * Vector2.right);
     }
     /// <summary>
-    /// A "Ball" hit starts another move coroutine each time, and they all add to the position.
+    /// A "Ball" hit restarts the move coroutine with the values it carries, so only one moves the
+    /// boss.
     /// </summary>
     private void OnCollisionEnter2D(Collision2D col)
     {
@@ -243,7 +245,12 @@ public class DonkeySollevia : MonoBehaviour
         {
             speedMove = col.gameObject.GetComponent<ColliderBangtruyen>().speedMove;
             directMove = col.gameObject.GetComponent<ColliderBangtruyen>().directMove;
-            StartCoroutine(move());
+            if (moveOnBelt != null)
+            {
+                StopCoroutine(moveOnBelt);
+            }
+            moveOnBelt = move();
+            StartCoroutine(moveOnBelt);
         }
 
         if(col.gameObject.CompareTag("Player"))

@@ -74,9 +74,9 @@ public class EnemyControllerBase : MonoBehaviour
 
         if(fireEnemyAI)
         {
-            // The ladder probe offset is the circle radius scaled by the x scale; flipping keeps
-            // its size the same because the scale sign is unchanged in magnitude.
-            boundCheck = new Vector3(0f, GetComponent<CircleCollider2D>().radius * transform.localScale.x, 0f);
+            // The ladder probe offset is the circle radius scaled by the size of the x scale, so an
+            // enemy placed facing left probes upward from above its centre too.
+            boundCheck = new Vector3(0f, GetComponent<CircleCollider2D>().radius * Mathf.Abs(transform.localScale.x), 0f);
             StartCoroutine(RandomChangeDirect());
         }
 

@@ -262,7 +262,11 @@ public class GameManager : MonoBehaviour
 				{
 					timeText.color = Color.white;
 				}
-				PlayerPrefs.SetInt(StaticStrings.CURRENTLEVELTIME + "_" + StaticStrings.MODEPLAY, lastTime);
+				// Only a run in progress saves its clock; level mode leaves the saved run's time alone.
+				if (!levelMode)
+				{
+					PlayerPrefs.SetInt(StaticStrings.CURRENTLEVELTIME + "_" + StaticStrings.MODEPLAY, lastTime);
+				}
 			}
 		}
 		else
@@ -346,7 +350,10 @@ public class GameManager : MonoBehaviour
 			Services.INSTANCE.unShowBanner();
 		}
 		SoundManager.instance.clickedSound();
-		Services.INSTANCE.canShowInterstitial = false;
+		if (Services.INSTANCE)
+		{
+			Services.INSTANCE.canShowInterstitial = false;
+		}
 		int currentScene = SceneManager.GetActiveScene().buildIndex;
 		// Build scenes 1 to 5 are the levels. After scene 5, mode 0 loops back to scene 1 while
 		// the level counter keeps rising; other modes finish the game instead.
@@ -512,8 +519,8 @@ public class GameManager : MonoBehaviour
 	{
 		// The extra-life video is offered only on levels up to 5, at most 3 times per scene load,
 		// and only when a video is ready. Otherwise the flag is cleared so that GameOver is not
-		// blocked.
-		if (currentLevel > 5 || adsVideoWatched >= 3 || !Services.INSTANCE.VideoReady())
+		// blocked. An open offer is always closed, whether or not a next video is ready.
+		if (!isAskVideo && (currentLevel > 5 || adsVideoWatched >= 3 || !Services.INSTANCE || !Services.INSTANCE.VideoReady()))
 		{
 			yesNoAskVideo = false;
 			GameOver();
@@ -885,7 +892,10 @@ public class GameManager : MonoBehaviour
 		{
 			PlayerPrefs.SetInt(StaticStrings.SMALLESTDEAD, Mathf.Abs(Life));
 		}
-		Services.INSTANCE.AddScore(PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0), Googleid.leaderboard_smallest_dead_when_passed_free_mode);
+		if (Services.INSTANCE)
+		{
+			Services.INSTANCE.AddScore(PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0), Googleid.leaderboard_smallest_dead_when_passed_free_mode);
+		}
 		freeModeGameComplete.transform.Find("Dialog").Find("Score-HighScore").GetComponent<Text>().text = score + "/" + highScoreValue;
 		string smallestDead = PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0) == 0 ? "N/A" : PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0) + "";
 		freeModeGameComplete.transform.Find("Dialog").Find("TotalDead-SmallestDead").GetComponent<Text>().text = Mathf.Abs(Life) + "/" + smallestDead;

@@ -24,9 +24,9 @@ public class IceShoot : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Destroyed whenever it is not visible from the main camera, including ice placed off
-		// screen before it is seen.
-		if ( !rd.IsVisibleFrom(Camera.main)) {
+		// Destroyed once it has dropped out of the main camera's view; hanging ice stays until it
+		// drops.
+		if (!rgbd.isKinematic && !rd.IsVisibleFrom(Camera.main)) {
 			Destroy (gameObject);
 		} 		
 		if (rgbd.isKinematic) {

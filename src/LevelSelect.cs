@@ -63,7 +63,10 @@ public class LevelSelect : MonoBehaviour {
         }
 
         // Cleared so the fade-out in the next scene does not show an interstitial.
-        Services.INSTANCE.canShowInterstitial = false;
+        if (Services.INSTANCE)
+        {
+            Services.INSTANCE.canShowInterstitial = false;
+        }
         LoadingScreen.instance.OpenLevel(scene);
         // Restores normal time in case the menu was opened from a paused state.
         Time.timeScale = 1;

@@ -67,7 +67,7 @@ public class LoadingScreen : MonoBehaviour {
         hash.Add("to", 1.0f);
         hash.Add("time", timeFade);
         hash.Add("delay", 0);
-        hash.Add("easytype", iTween.EaseType.linear);
+        hash.Add("easetype", iTween.EaseType.linear);
         hash.Add("looptype", iTween.LoopType.none);
         hash.Add("ignoretimescale", true);
         hash.Add("onupdate", (System.Action<object>)((newValue) =>
@@ -113,7 +113,7 @@ public class LoadingScreen : MonoBehaviour {
         hash.Add("to", 0f);
         hash.Add("time", timeFade);
         hash.Add("delay", 0);
-        hash.Add("easytype", iTween.EaseType.linear);
+        hash.Add("easetype", iTween.EaseType.linear);
         hash.Add("looptype", iTween.LoopType.none);
         hash.Add("ignoretimescale", true);
         hash.Add("onupdate", (System.Action<object>)((newValue) =>

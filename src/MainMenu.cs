@@ -31,7 +31,7 @@ public class MainMenu : MonoBehaviour {
     {
 		// Ten slots, one per local high score key.
 		top10HighScore = new int[10];
-        // Services may be absent here, but UpdateLeaderboard and Play use it without this check.
+        // Services may be absent here, so every use of it checks first.
         if (Services.INSTANCE)
         {
             Services.INSTANCE.checkUpdate();
@@ -55,8 +55,11 @@ public class MainMenu : MonoBehaviour {
     {
 		// The level count and the SMALLESTDEAD value are re-sent to their leaderboards every time
 		// the menu starts.
-		Services.INSTANCE.AddScore(PlayerPrefs.GetInt("LevelCompleted", 0), Googleid.leaderboard_top_level_passed);
-		Services.INSTANCE.AddScore(PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0), Googleid.leaderboard_smallest_dead_when_passed_free_mode);
+		if (Services.INSTANCE)
+		{
+			Services.INSTANCE.AddScore(PlayerPrefs.GetInt("LevelCompleted", 0), Googleid.leaderboard_top_level_passed);
+			Services.INSTANCE.AddScore(PlayerPrefs.GetInt(StaticStrings.SMALLESTDEAD, 0), Googleid.leaderboard_smallest_dead_when_passed_free_mode);
+		}
     }
 
 	// Update is called once per frame
@@ -97,7 +100,7 @@ public class MainMenu : MonoBehaviour {
 	public void Play(bool newgame) {
 		SoundManager.instance.clickedSound();
 
-        Services.INSTANCE.canShowInterstitial = false;
+		if (Services.INSTANCE) { Services.INSTANCE.canShowInterstitial = false; }
 		// Only modes 0 and 2 are reset for a new game; mode 0 starts with 3 lives and mode 2 with
 		// 0. Any other mode, or newgame false, keeps the saved level, lives, score and clock.
 		if(StaticStrings.MODEPLAY == 0 && newgame)
@@ -146,12 +149,12 @@ public class MainMenu : MonoBehaviour {
 			backBG.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
 			// The backdrop fades to alpha 0.588 over timeFade while the panel scales from 0 to 1,
 			// so both finish together.
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 				{
 					backBG.GetComponent<Image>().color = (float)a * Color.black;
 				})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					this.highScore.transform.localScale = (float)s * Vector3.one;
@@ -159,12 +162,12 @@ public class MainMenu : MonoBehaviour {
 		}
 		else
 		{
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0.588f, "to", 0, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0.588f, "to", 0, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 				{
 					backBG.GetComponent<Image>().color = (float)a * Color.black;
 				})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					this.highScore.transform.localScale = (float)s * Vector3.one;
@@ -178,22 +181,25 @@ public class MainMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This also turns off dialogs that other flags may still mark as open.
+	/// This also turns off dialogs that other flags may still mark as open, and clears those flags.
 	/// </summary>
 	void Disable()
 	{
 		backBG.gameObject.SetActive(false);
 		highScore.SetActive(false);
+		isHighScore = false;
 
 		askContinueDialog.SetActive(false);
+		askContinue = false;
 		quiteDialog.SetActive(false);
+		askQuite = false;
 	}
 
 	public void LevelSelect()
 	{
 		SoundManager.instance.clickedSound();
 
-        Services.INSTANCE.canShowInterstitial = false;
+		if (Services.INSTANCE) { Services.INSTANCE.canShowInterstitial = false; }
 		StaticStrings.LEVELMODE = true;
 		// Level select is always the last scene in the build settings.
 		Reload(SceneManager.sceneCountInBuildSettings - 1);
@@ -212,7 +218,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(modePlay == 2 && PlayerPrefs.GetInt("LevelCompleted", 0) < 5)
         {
-			Services.INSTANCE.ShowToastIOSAndAndroid("Pass 5 levels in endless mode to unlock!");
+			if (Services.INSTANCE) { Services.INSTANCE.ShowToastIOSAndAndroid("Pass 5 levels in endless mode to unlock!"); }
 			return;
         }
 
@@ -240,12 +246,12 @@ public class MainMenu : MonoBehaviour {
 
 			backBG.gameObject.SetActive(true);
 			backBG.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 				{
 					backBG.GetComponent<Image>().color = (float)a * Color.black;
 				})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					// Scaling by Vector2 sets z to 0, unlike the high score and quit panels, which
@@ -255,12 +261,12 @@ public class MainMenu : MonoBehaviour {
 		}
 		else
 		{
-			iTween.ValueTo(gameObject, iTween.Hash("to", 0, "from", 0.588f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("to", 0, "from", 0.588f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 			iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 			{
 				backBG.GetComponent<Image>().color = (float)a * Color.black;
 			})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					this.askContinueDialog.transform.localScale = (float)s * Vector2.one;
@@ -283,12 +289,12 @@ public class MainMenu : MonoBehaviour {
 
 			backBG.gameObject.SetActive(true);
 			backBG.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.588f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 				{
 					backBG.GetComponent<Image>().color = (float)a * Color.black;
 				})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					this.quiteDialog.transform.localScale = (float)s * Vector3.one;
@@ -296,12 +302,12 @@ public class MainMenu : MonoBehaviour {
 		}
 		else
 		{
-			iTween.ValueTo(gameObject, iTween.Hash("to", 0, "from", 0.588f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("to", 0, "from", 0.588f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 			iTween.LoopType.none, "onupdate", (System.Action<object>)((object a) =>
 			{
 				backBG.GetComponent<Image>().color = (float)a * Color.black;
 			})));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object s) =>
 				{
 					this.quiteDialog.transform.localScale = (float)s * Vector3.one;
@@ -353,12 +359,12 @@ public class MainMenu : MonoBehaviour {
 
 			// Opening slides the group from y 555 down to 0 and spins the settings icon a full
 			// turn; closing runs both in reverse.
-			iTween.ValueTo(gameObject, iTween.Hash("from", 555f, "to", 0f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 555f, "to", 0f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object p) =>
 				{
 					group.localPosition = new Vector2(group.localPosition.x, (float)p);
 				})));
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 360f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 360f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object p) =>
 				{
 					setting.eulerAngles = new Vector3(0, 0, (float)p);
@@ -369,12 +375,12 @@ public class MainMenu : MonoBehaviour {
 			Transform group = settings.transform.Find("Options").Find("Group");
 			Transform setting = settings.transform.Find("Settings");
 
-			iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 555f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 555f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object p) =>
 				{
 					group.localPosition = new Vector2(group.localPosition.x, (float)p);
 				})));
-			iTween.ValueTo(gameObject, iTween.Hash("from", 360f, "to", 0f, "time", StaticStrings.timeFade, "easytype", iTween.EaseType.linear, "looptype",
+			iTween.ValueTo(gameObject, iTween.Hash("from", 360f, "to", 0f, "time", StaticStrings.timeFade, "easetype", iTween.EaseType.linear, "looptype",
 				iTween.LoopType.none, "onupdate", (System.Action<object>)((object p) =>
 				{
 					setting.eulerAngles = new Vector3(0, 0, (float)p);

@@ -92,9 +92,10 @@ public class MarioController : MonoBehaviour {
     float countTime;
     /// <summary>
     /// Zero means not riding a belt; the collision handlers start the ride coroutine only while it
-    /// is zero, so only one runs at a time.
+    /// is zero, and the ride sets it back to zero when it ends, so only one runs at a time.
     /// </summary>
     float speedMove;
+    IEnumerator ride;
 
     ColliderBangtruyen colliderBangTruyen;
 
@@ -574,7 +575,8 @@ public class MarioController : MonoBehaviour {
 			colliderBangTruyen = col.gameObject.GetComponent<ColliderBangtruyen> ();
             speedMove = colliderBangTruyen.speedMove;
             directMove = colliderBangTruyen.directMove;
-            StartCoroutine(move());
+            ride = move();
+            StartCoroutine(ride);
         }
 		// Contact with this tag kills even through invulnerability.
 		if (col.gameObject.CompareTag ("Finish"))
@@ -590,14 +592,17 @@ public class MarioController : MonoBehaviour {
 			colliderBangTruyen = col.gameObject.GetComponent<ColliderBangtruyen> ();
 			speedMove = colliderBangTruyen.speedMove;
 			directMove = colliderBangTruyen.directMove;
-			StartCoroutine (move ());
+			ride = move ();
+			StartCoroutine (ride);
 		}
     }
     void OnCollisionExit2D(Collision2D col)
     {
-		// Zero also stops the ride coroutine on its next pass.
+		// The ride stops at once, so a contact that begins again before its next pass starts the
+		// only ride.
 		if (col.gameObject.CompareTag ("Ball") ) {
 			speedMove = 0;
+			StopCoroutine (ride);
 		}
     }
 	IEnumerator move () {
@@ -608,5 +613,8 @@ public class MarioController : MonoBehaviour {
             transform.position += directMove * speedMove * Vector3.right;
 			yield return wait;
 		}
+		// Off the ground (landing from a jump, or jumping away) the ride ends; zero lets the next
+		// contact start it again.
+		speedMove = 0;
 	}
 }

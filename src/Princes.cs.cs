@@ -45,7 +45,7 @@ public class Princes : MonoBehaviour {
 	}
 	IEnumerator showHelp () {
 		help.SetActive (true);
-		// 0.833 s on, 0.833 s off, repeated for the object's lifetime.
+		// 0.833 s on, 0.833 s off, repeated until the hero reaches the princess.
 		yield return new WaitForSeconds (0.833f);
 		help.SetActive (false);
 		yield return new WaitForSeconds (0.833f);
@@ -58,7 +58,8 @@ public class Princes : MonoBehaviour {
 			else
 				transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
 			SwicthAnimation (heartAnimationName, true, 1);
-			// Assumes the first child is the help sign to hide.
+			// Assumes the first child is the help sign to hide; the flashing stops with it.
+			StopAllCoroutines ();
 			transform.GetChild(0).gameObject.SetActive (false);
 			if (!canEffectMoveDK) {
 				StartCoroutine (LoadLevel ());

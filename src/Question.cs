@@ -16,9 +16,8 @@ public class Question : MonoBehaviour {
 		boxCollider2d = GetComponent<BoxCollider2D>();
 		trans = transform;
 		startPointY = trans.position.y;
-		// Peak is 10% above the rest height, so a block resting at y 2 rises to 2.2; at y 0 or
-		// below the rise loop never runs.
-		endPointY = 1.1f * startPointY;
+		// Peak is half the block's own height above where it rests, wherever that is.
+		endPointY = startPointY + 0.5f * boxCollider2d.bounds.size.y;
 	}
 
 	IEnumerator animMoveDown() {

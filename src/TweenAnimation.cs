@@ -288,8 +288,7 @@ public class TweenAnimation : MonoBehaviour
         ht.Add("from", m_ScaleAnimation.revert ? m_ScaleAnimation.Min : m_ScaleAnimation.Max);
         ht.Add("to", !m_ScaleAnimation.revert ? m_ScaleAnimation.Min : m_ScaleAnimation.Max);
         ht.Add("time", m_ScaleAnimation.Time);
-        // This key is also misspelled as "easytype", so easeType is not passed to iTween.
-        ht.Add("easytype", m_ScaleAnimation.easeType);
+        ht.Add("easetype", m_ScaleAnimation.easeType);
         ht.Add("onupdate", (System.Action<System.Object>)((newValue) => {
             transform.localScale = (Vector3)newValue;
         }));
@@ -328,7 +327,7 @@ public class TweenAnimation : MonoBehaviour
         ht.Add("from", m_FadeAnimation.revert ? m_FadeAnimation.Min : m_FadeAnimation.Max);
         ht.Add("to", !m_FadeAnimation.revert ? m_FadeAnimation.Min : m_FadeAnimation.Max);
         ht.Add("time", m_FadeAnimation.Time);
-        ht.Add("easytype", m_FadeAnimation.easeType);
+        ht.Add("easetype", m_FadeAnimation.easeType);
         if(mSr != null)
         {
             // RGB is captured again on each leg, so colour changes made between legs carry over
@@ -378,7 +377,7 @@ public class TweenAnimation : MonoBehaviour
         ht.Add("from", m_ColorAnimation.revert ? m_ColorAnimation.Min : m_ColorAnimation.Max);
         ht.Add("to", !m_ColorAnimation.revert ? m_ColorAnimation.Min : m_ColorAnimation.Max);
         ht.Add("time", m_ColorAnimation.Time);
-        ht.Add("easytype", m_ColorAnimation.easeType);
+        ht.Add("easetype", m_ColorAnimation.easeType);
         if (mSr != null)
         {
             ht.Add("onupdate", (System.Action<System.Object>)((newValue) => {
@@ -424,7 +423,7 @@ public class TweenAnimation : MonoBehaviour
         ht.Add("from", m_MoveAnimation.revert ? m_MoveAnimation.Min : m_MoveAnimation.Max);
         ht.Add("to", !m_MoveAnimation.revert ? m_MoveAnimation.Min : m_MoveAnimation.Max);
         ht.Add("time", m_MoveAnimation.Time);
-        ht.Add("easytype", m_MoveAnimation.easeType);
+        ht.Add("easetype", m_MoveAnimation.easeType);
         // Any object with a CanvasRenderer is treated as UI and needs a RectTransform, or
         // GetComponent returns null on the first update and an exception is thrown.
         if (cvr)
@@ -467,7 +466,7 @@ public class TweenAnimation : MonoBehaviour
         ht.Add("from", m_RotationAnimation.revert ? m_RotationAnimation.Min : m_RotationAnimation.Max);
         ht.Add("to", !m_RotationAnimation.revert ? m_RotationAnimation.Min : m_RotationAnimation.Max);
         ht.Add("time", m_RotationAnimation.Time);
-        ht.Add("easytype", m_RotationAnimation.easeType);
+        ht.Add("easetype", m_RotationAnimation.easeType);
         ht.Add("onupdate", (System.Action<System.Object>)((newValue) => {
             // World-space Euler angles are set, not local ones, so a rotated parent does not
             // offset the tween.

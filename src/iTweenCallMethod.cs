@@ -16,9 +16,7 @@ public static class iTweenCallMethod
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        // The key is "easytype", not "easetype", so iTween does not read this entry and the tween
-        // runs with its default ease rather than the one passed in.
-        ht.Add("easytype", easyType);
+        ht.Add("easetype", easyType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         // The name lets a caller find or stop this tween later through iTween by name; two tweens
@@ -52,7 +50,7 @@ public static class iTweenCallMethod
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easytype", easyType);
+        ht.Add("easetype", easyType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -71,7 +69,7 @@ public static class iTweenCallMethod
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easytype", easyType);
+        ht.Add("easetype", easyType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -109,7 +107,7 @@ public static class iTweenCallMethod
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easytype", easyType);
+        ht.Add("easetype", easyType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -145,7 +143,7 @@ public static class iTweenCallMethod
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easytype", easyType);
+        ht.Add("easetype", easyType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);

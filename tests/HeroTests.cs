@@ -135,6 +135,16 @@ public class HeroTests
 		Place(0, 0.1f);
 		Game.Do("wait 1");
 		Assert.Equal(0, At.x, 2);
+
+		// Landing on it from above, and losing and finding it again between two of its steps.
+		Place(1.5f, 0.8f);
+		Game.Do("wait 1");
+		Assert.InRange(At.x, 1.8f, 2.1f);
+		float x = At.x;
+		for (int i = 0; i < 40; i++, Host.Frame())
+			if (i % 6 == 0)
+				Hero.transform.position += new Vector3(0, 0.012f, 0);
+		Assert.InRange(At.x - x, 0.2f, 0.35f);
 	}
 
 	[Fact]

@@ -56,6 +56,7 @@ public class LevelFlowTests
 		PlayerPrefs.SetInt(StaticStrings.HIGHSCORE + "_levelMode_2", 1234);
 		Open(2);
 		Assert.Equal(new[] { "2", "399", "0", "1234" }, new[] { Gm.levelText, Gm.timeText, Gm.scoreText, Gm.highScore }.Select(t => t.text));
+		Assert.Equal(250, PlayerPrefs.GetInt(Key(StaticStrings.CURRENTLEVELTIME)));
 	}
 
 	[Fact]

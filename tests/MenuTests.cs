@@ -55,6 +55,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void PlayAndTheLevelSelectStartWithoutTheServices()
+	{
+		foreach (string tap in new[] { "Play true", "LevelSelect" })
+		{
+			Game.Start();
+			Object.Destroy(Services.INSTANCE.gameObject);
+			Services.INSTANCE = null;
+			Game.Do("click MainMenu." + tap, "wait 2");
+			Assert.NotEqual(0, Scene);
+		}
+	}
+
+	[Fact]
 	public void ARunWithoutLivesStartsOverAndFreeModeStaysLockedBeforeFiveLevels()
 	{
 		Game.Start();

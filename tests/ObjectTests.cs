@@ -60,6 +60,12 @@ public class ObjectTests
 		Game.Do("wait 0.5");
 		Assert.False(Barrels.Single().GetComponent<Rigidbody2D>().isKinematic);
 		Assert.True(boss.transform.position.x > x);
+		// Landing on the belt again restarts the ride instead of adding a second one.
+		boss.transform.position += new Vector3(0, 0.2f, 0);
+		Game.Do("wait 0.5");
+		x = boss.transform.position.x;
+		Game.Do("wait 0.5");
+		Assert.Equal(0.225f, boss.transform.position.x - x, 2);
 		Game.Do("wait 3.5");
 		Assert.Equal(-1, belt.moveDirect);
 		Assert.Equal(-1, bottom.moveDirect);
@@ -224,9 +230,10 @@ public class ObjectTests
 		int turns = 0;
 		for (int i = 0; i < 6 && climbed < 1.5f; i++)
 		{
-			EnemyControllerBase one = Object.Instantiate(fire.gameObject, new Vector3(2.7f, 0.2f, 0), Quaternion.identity).GetComponent<EnemyControllerBase>();
-			one.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-			float scale = 0.5f;
+			// Placed facing left, it still looks for a ladder above its centre.
+			EnemyControllerBase one = Object.Instantiate(fire.gameObject, new Vector3(3.3f, 0.2f, 0), Quaternion.identity).GetComponent<EnemyControllerBase>();
+			one.transform.localScale = new Vector3(-0.5f, 0.5f, 0.5f);
+			float scale = -0.5f;
 			for (int f = 0; f < 1200; f++, Host.Frame())
 			{
 				climbed = System.Math.Max(climbed, one.transform.position.y);
@@ -251,9 +258,15 @@ public class ObjectTests
 	[InlineData(1.4f, 0.6f)]
 	[InlineData(-1f, 0.1f)]
 	[InlineData(4f, 0.1f)]
-	public void EachHazardKillsTheHero(float x, float y)
+	[InlineData(1.4f, 0.6f, true)]
+	public void EachHazardKillsTheHero(float x, float y, bool skeletonOnly = false)
 	{
 		Game.StartLevel(3);
+		if (skeletonOnly)
+		{
+			Object.Destroy(Hero.GetComponent<SpriteRenderer>());
+			Object.Destroy(Hero.GetComponent<Animator>());
+		}
 		Place(x, y, 1);
 		Assert.True(Hero.playerDead);
 	}

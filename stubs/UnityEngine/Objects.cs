@@ -203,6 +203,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 		public void StopCoroutine(IEnumerator routine) => Host.coroutines.ForEach(c => { if (c.routine == routine) c.done = true; });
+		public void StopAllCoroutines() => Host.coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
 		public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Pending { owner = this, method = methodName, due = Time.timeAsDouble + time });
 		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 	}
