@@ -9,14 +9,14 @@ using UnityEngine;
 public static class iTweenCallMethod
 {
     //Move
-    public static void Move(GameObject go, Vector2 fr, Vector2 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easyType, string name, iTween.LoopType loopType)
+    public static void Move(GameObject go, Vector2 fr, Vector2 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easeType, string name, iTween.LoopType loopType)
     {
         Hashtable ht = new Hashtable();
         ht.Add("from", fr);
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easetype", easyType);
+        ht.Add("easetype", easeType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         // The name lets a caller find or stop this tween later through iTween by name; two tweens
@@ -43,14 +43,14 @@ public static class iTweenCallMethod
     }
 
     //Scale
-    public static void Scale(GameObject go, Vector2 fr, Vector2 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easyType, string name, iTween.LoopType loopType)
+    public static void Scale(GameObject go, Vector2 fr, Vector2 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easeType, string name, iTween.LoopType loopType)
     {
         Hashtable ht = new Hashtable();
         ht.Add("from", fr);
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easetype", easyType);
+        ht.Add("easetype", easeType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -62,14 +62,14 @@ public static class iTweenCallMethod
     }
 
     //Color
-    public static void Color(GameObject go, Color fr, Color to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easyType, string name, iTween.LoopType loopType)
+    public static void Color(GameObject go, Color fr, Color to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easeType, string name, iTween.LoopType loopType)
     {
         Hashtable ht = new Hashtable();
         ht.Add("from", fr);
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easetype", easyType);
+        ht.Add("easetype", easeType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -100,14 +100,14 @@ public static class iTweenCallMethod
     }
 
     //Alpha
-    public static void Alpha(GameObject go, float fr, float to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easyType, string name, iTween.LoopType loopType)
+    public static void Alpha(GameObject go, float fr, float to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easeType, string name, iTween.LoopType loopType)
     {
         Hashtable ht = new Hashtable();
         ht.Add("from", fr);
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easetype", easyType);
+        ht.Add("easetype", easeType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
@@ -136,14 +136,14 @@ public static class iTweenCallMethod
         iTween.ValueTo(go, ht);
     }
     //Rotation
-    public static void Rotation(GameObject go, Vector3 fr, Vector3 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easyType, string name, iTween.LoopType loopType)
+    public static void Rotation(GameObject go, Vector3 fr, Vector3 to, float time, float delay, bool ignoreTimeScale, iTween.EaseType easeType, string name, iTween.LoopType loopType)
     {
         Hashtable ht = new Hashtable();
         ht.Add("from", fr);
         ht.Add("to", to);
         ht.Add("time", time);
         ht.Add("delay", delay);
-        ht.Add("easetype", easyType);
+        ht.Add("easetype", easeType);
         ht.Add("ignoretimescale", ignoreTimeScale);
         ht.Add("looptype", loopType);
         ht.Add("name", name);
