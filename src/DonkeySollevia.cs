@@ -288,14 +288,14 @@ public class DonkeySollevia : MonoBehaviour
             countHitWall += 1;
             if (countHitWall % 3 == 0)
             {
-                var t = bangtruyen.parent.parent.Find("BottomFloor");
-                if (t.childCount > 0)
+                var bottomFloor = bangtruyen.parent.parent.Find("BottomFloor");
+                if (bottomFloor.childCount > 0)
                 {
-                    for (int i = 0; i < t.childCount; i++)
+                    for (int i = 0; i < bottomFloor.childCount; i++)
                     {
-                        if (t.GetChild(i).GetComponent<BangTruyen>() != null)
+                        if (bottomFloor.GetChild(i).GetComponent<BangTruyen>() != null)
                         {
-                            t.GetChild(i).GetComponent<BangTruyen>().ChangeDirectMove();
+                            bottomFloor.GetChild(i).GetComponent<BangTruyen>().ChangeDirectMove();
                         }
                     }
                 }

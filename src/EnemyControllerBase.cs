@@ -199,8 +199,7 @@ public class EnemyControllerBase : MonoBehaviour
     }
     Collider2D FindGroundInDirection(int dir)
     {
-        Collider2D temp = Physics2D.Raycast(transform.position + dir * boundCheck, new Vector2(0, dir), 0.015f, 1 << LayerMask.NameToLayer("Ground")).collider;
-        return temp;
+        return Physics2D.Raycast(transform.position + dir * boundCheck, new Vector2(0, dir), 0.015f, 1 << LayerMask.NameToLayer("Ground")).collider;
     }
     IEnumerator RandomChangeDirect()
     {

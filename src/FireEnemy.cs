@@ -9,20 +9,20 @@ public class FireEnemy : MonoBehaviour
 {
     public GameObject fireEnemy;
     public float timeAdd = 30;
-    WaitForSeconds w;
+    WaitForSeconds wait;
     void Start()
     {
-        w = new WaitForSeconds(timeAdd);
+        wait = new WaitForSeconds(timeAdd);
         StartCoroutine(addFire());
     }
     IEnumerator addFire()
     {
-        yield return w;
-        GameObject temp = Instantiate(fireEnemy, this.transform.position, Quaternion.identity);
+        yield return wait;
+        GameObject fire = Instantiate(fireEnemy, this.transform.position, Quaternion.identity);
         // The spawn is parented here at half scale, so its world size also depends on this
         // object's scale.
-        temp.transform.parent = this.transform;
-        temp.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        fire.transform.parent = this.transform;
+        fire.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         SoundManager.instance.PlaySound(SoundManager.instance.AddFireEnemy, SoundManager.instance.volumeSound);
     }
 }

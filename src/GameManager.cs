@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour
 			currentLevel = PlayerPrefs.GetInt(StaticStrings.CURRENTLEVEL + "_" + StaticStrings.MODEPLAY, 1);
 			timePlay = PlayerPrefs.GetInt(StaticStrings.CURRENTLEVELTIME + "_" + StaticStrings.MODEPLAY, 400);
 		}
-		vibrationControl = PlayerPrefs.GetInt(StaticStrings.VIBRATION, 0) == 1 ? true : false;
+		vibrationControl = PlayerPrefs.GetInt(StaticStrings.VIBRATION, 0) == 1;
 		player = FindObjectOfType<MarioController>();
 		if (!levelMode)
 		{

@@ -4,8 +4,8 @@ public class LadderMove : MonoBehaviour
 {
     public GameObject[] ladderElements;
     public bool moveUp;
-    private Vector3 tempMove;
-    private Vector3 tempPos;
+    private Vector3 moveStep;
+    private Vector3 wrapPosition;
     public Transform topLimit;
     public Transform bottomLimit;
     public float stepMove = .01f;
@@ -14,7 +14,7 @@ public class LadderMove : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        tempMove = new Vector3(0, stepMove, 0);
+        moveStep = new Vector3(0, stepMove, 0);
         if(!moveUp)
         {
             objectCheck = ladderElements[0];
@@ -35,11 +35,11 @@ public class LadderMove : MonoBehaviour
         // the limit rejoins the tail of the chain without a gap.
         if(!moveUp)
         {
-            tempPos = objectCheck.transform.position + distance;
+            wrapPosition = objectCheck.transform.position + distance;
         }
         else
         {
-            tempPos = objectCheck.transform.position - distance;
+            wrapPosition = objectCheck.transform.position - distance;
         }
         
         for(int i = 0; i < ladderElements.Length; i++)
@@ -47,10 +47,10 @@ public class LadderMove : MonoBehaviour
            
             if(moveUp)
             {
-                ladderElements[i].transform.position = ladderElements[i].transform.position + tempMove;
+                ladderElements[i].transform.position = ladderElements[i].transform.position + moveStep;
                 if (ladderElements[i].transform.position.y >= topLimit.position.y)
                 {
-                    ladderElements[i].transform.position = tempPos;
+                    ladderElements[i].transform.position = wrapPosition;
                     // The rung just wrapped becomes the new tail, and later rungs wrapping this
                     // frame line up behind it.
                     objectCheck = ladderElements[i];
@@ -72,10 +72,10 @@ public class LadderMove : MonoBehaviour
             {
                 // stepMove is applied once per frame with no deltaTime, so scroll speed goes up
                 // and down with the frame rate.
-                ladderElements[i].transform.position = ladderElements[i].transform.position - tempMove;
+                ladderElements[i].transform.position = ladderElements[i].transform.position - moveStep;
                 if (ladderElements[i].transform.position.y <= bottomLimit.position.y)
                 {
-                    ladderElements[i].transform.position = tempPos;
+                    ladderElements[i].transform.position = wrapPosition;
                     objectCheck = ladderElements[i];
                 }
                 if (ladderElements[i].transform.position.y >= topLimit.position.y)

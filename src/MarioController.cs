@@ -335,15 +335,15 @@ public class MarioController : MonoBehaviour {
 
 	void CheckGround () {
 		Vector3 basePosition = transform.position;
-		Vector3 offSet = transform.position + new Vector3(-0.5f * scalePlayer * spriteBound.x, 0 ,0);
-		Vector3 offSet2 = transform.position + new Vector3(0.5f * scalePlayer * spriteBound.x, 0 ,0);
+		Vector3 leftEdge = transform.position + new Vector3(-0.5f * scalePlayer * spriteBound.x, 0 ,0);
+		Vector3 rightEdge = transform.position + new Vector3(0.5f * scalePlayer * spriteBound.x, 0 ,0);
 		
 		// Three downward rays at the left edge, centre and right edge, each a quarter of the
 		// scaled sprite height long, so standing on a ledge with one foot still counts as
 		// grounded.
 		groundMid = Physics2D.Raycast (basePosition, new Vector2 (0, -1), bottomPosition.y * 0.5f, groundLayer);
-        groundLeft = Physics2D.Raycast(offSet, new Vector2(0, -1), bottomPosition.y * 0.5f, groundLayer);
-        groundRight =  Physics2D.Raycast (offSet2, new Vector2 (0, -1), bottomPosition.y * 0.5f, groundLayer);
+        groundLeft = Physics2D.Raycast(leftEdge, new Vector2(0, -1), bottomPosition.y * 0.5f, groundLayer);
+        groundRight =  Physics2D.Raycast (rightEdge, new Vector2 (0, -1), bottomPosition.y * 0.5f, groundLayer);
 
 		if (groundMid || groundLeft || groundRight)
 			isOnGround = true;

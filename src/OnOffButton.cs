@@ -115,7 +115,7 @@ public class OnOffButton : MonoBehaviour {
             PlayerPrefs.SetInt (StaticStrings.VIBRATION, statusOnOff);
 
             if (GameManager.instance != null)
-                GameManager.instance.vibrationControl = (statusOnOff == 1) ? true : false;        
+                GameManager.instance.vibrationControl = statusOnOff == 1;        
         } 
 	}
 

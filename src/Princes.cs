@@ -67,8 +67,7 @@ public class Princes : MonoBehaviour {
 				SoundManager.instance.PlaySound (SoundManager.instance.winSound, SoundManager.instance.volumeSound);
 			}
 			else {
-				Level2OpenGate level2OpenGate = FindObjectOfType<Level2OpenGate>();
-				level2OpenGate.OpenGate();
+				FindObjectOfType<Level2OpenGate>().OpenGate();
 			}
 		}
 	}
