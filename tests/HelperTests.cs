@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>T1 TweenAnimation, T2 iTweenCallMethod, T3 RendererExtensions.</summary>
+/// <summary>TweenAnimation, iTweenCallMethod and RendererExtensions.</summary>
 public class HelperTests
 {
 	static TweenAnimation Tweened(System.Action<TweenAnimation> setup)

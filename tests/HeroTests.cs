@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>H1-H7: the hero (MarioController).</summary>
+/// <summary>The hero (MarioController).</summary>
 public class HeroTests
 {
 	static MarioController Hero => Game.Hero;

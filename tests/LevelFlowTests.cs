@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>G1-G13: the level's HUD and the run's flow in GameManager.</summary>
+/// <summary>The level's HUD and the run's flow in GameManager.</summary>
 public class LevelFlowTests
 {
 	static GameManager Gm => Game.Manager;

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>M1-M9 the menu, L1-L2 the level select, C1-C2 the loading screen, T4 PluginJava.</summary>
+/// <summary>The menu, the level select, the loading screen and PluginJava.</summary>
 public class MenuTests
 {
 	static int Scene => SceneManager.GetActiveScene().buildIndex;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>O1-O9: belts, the boss, barrels, enemies, hazards, pickups, moving ladders and level ends.</summary>
+/// <summary>Belts, the boss, barrels, enemies, hazards, pickups, moving ladders and level ends.</summary>
 public class ObjectTests
 {
 	static MarioController Hero => Game.Hero;
