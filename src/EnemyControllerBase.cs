@@ -125,7 +125,7 @@ public class EnemyControllerBase : MonoBehaviour
 
         if (fireEnemyAI)
         {
-            #region AI for emeny fire
+            #region AI for enemy fire
 
             ladderUp = FindLadderInDirection(1);
             // Each ladder is rolled only once, when first met: 0..19 of 0..100 is a 20/101 chance

@@ -918,7 +918,7 @@ public class GameManager : MonoBehaviour
 		// follows the saved screen mode.
 		if (!(scene == 0 || scene == (SceneManager.sceneCountInBuildSettings - 1)))
 		{
-			if (PlayerPrefs.GetInt(StaticStrings.SCREENMODE, 1) == 0) // dọc
+			if (PlayerPrefs.GetInt(StaticStrings.SCREENMODE, 1) == 0) // Portrait
 			{
 				Screen.orientation = ScreenOrientation.Portrait;
 				Screen.autorotateToPortrait = true;
@@ -926,7 +926,7 @@ public class GameManager : MonoBehaviour
 				Screen.autorotateToLandscapeLeft = false;
 				Screen.autorotateToLandscapeRight = false;
 			}
-			else // ngang
+			else // Landscape
 			{
 				Screen.orientation = ScreenOrientation.Landscape;
 				Screen.autorotateToLandscapeLeft = true;
