@@ -69,7 +69,7 @@ public static class Program
 	static void Click(string target, string[] args)
 	{
 		string[] parts = target.Split('.', '/');
-		Type type = typeof(GameManager).Assembly.GetType(parts[parts.Length - 2]);
+		Type type = parts.Length < 2 || parts[parts.Length - 2] == "" ? null : typeof(GameManager).Assembly.GetType(parts[parts.Length - 2]);
 		MethodInfo method = type?.GetMethods().FirstOrDefault(m => m.Name == parts.Last() && m.GetParameters().Length == args.Length);
 		MonoBehaviour component = type == null ? null : Object.FindObjectsOfType<MonoBehaviour>()
 			.FirstOrDefault(c => type.IsInstanceOfType(c) && c.isActiveAndEnabled && (parts.Length < 3 || c.gameObject.name == parts[0]));

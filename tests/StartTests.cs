@@ -33,4 +33,12 @@ public class StartTests
 		Game.Do("click GameManager.RightControl", "wait 1");
 		Assert.Equal(-6.3f, Game.Hero.transform.position.x, 1);
 	}
+
+	[Fact]
+	public void ATargetThatNamesNoTypeIsAnsweredAndTheStartReadsOn()
+	{
+		Game.Start();
+		Assert.True(Program.Run("click Play"));
+		Assert.True(Program.Run("click .Paused"));
+	}
 }
